@@ -77,6 +77,31 @@ public class EggControl : MonoBehaviour
         rotationSpeed = 200;
         maxAngularVelocity = 7;
     }
+
+    void Start()
+    {
+        completeMenu = GameObject.FindGameObjectWithTag("CompleteMenu");
+        restartMenu = GameObject.FindGameObjectWithTag("RestartMenu");
+        restartButton = GameObject.FindGameObjectWithTag("RestartButton");
+        backButton = GameObject.FindGameObjectWithTag("BackButton");
+        startButton = GameObject.FindGameObjectWithTag("StartButton");
+        powerIndicator = GameObject.FindGameObjectWithTag("PowerIndicator");
+        cup = GameObject.FindGameObjectWithTag("Cup");
+        barrel = GameObject.FindGameObjectWithTag("Barrel");
+        fruit = GameObject.FindGameObjectsWithTag("Fruits");
+        train = GameObject.FindGameObjectWithTag("Train");
+        disappearPlatform = GameObject.FindGameObjectWithTag("DisappearPlatform");
+
+        // Found while active, then hidden until StartLevel or the end of a run shows them.
+        completeMenu.SetActive(false);
+        restartMenu.SetActive(false);
+        restartButton.SetActive(false);
+        backButton.SetActive(false);
+        powerIndicator.SetActive(false);
+
+        // A tap anywhere on the screen counts.
+        bounds = new Rect(0, 0, Screen.width, Screen.height);
+    }
     
     void FixedUpdate()
     {
@@ -164,9 +189,9 @@ public class EggControl : MonoBehaviour
         //Pops camera down
         for (int i = 0; i <= 6; i += 1)
         {
-            // Adding 0.005 and casting to int truncates back toward zero, so for whole negative
-            // values like -10 the distance stays the same.
-            CameraControl.distance = (int)(CameraControl.distance + 0.005f);
+            // Flooring after adding 0.005 keeps whole values like -10 as they are, so the camera
+            // keeps its distance in later runs.
+            CameraControl.distance = Mathf.FloorToInt(CameraControl.distance + 0.005f);
             yield return new WaitForSeconds(0.02f);
         }
 
@@ -291,6 +316,7 @@ public class EggControl : MonoBehaviour
         disappearPlatform.SetActive(true);
 
         flag = false;
+        jumpAllow = true;
     }
 
     public IEnumerator LevelComplete()
@@ -312,7 +338,7 @@ public class EggControl : MonoBehaviour
         //Pops camera down
         for (int i = 0; i <= 6; i += 1)
         {
-            CameraControl.distance = (int)(CameraControl.distance + 0.005f);
+            CameraControl.distance = Mathf.FloorToInt(CameraControl.distance + 0.005f);
             yield return new WaitForSeconds(0.02f);
         }
 

@@ -67,6 +67,25 @@ public class EggControlChallenge : MonoBehaviour
         rotationSpeed = 200;
         maxAngularVelocity = 7;
     }
+
+    void Start()
+    {
+        restartMenu = GameObject.FindGameObjectWithTag("RestartMenu");
+        restartButton = GameObject.FindGameObjectWithTag("RestartButton");
+        backButton = GameObject.FindGameObjectWithTag("BackButton");
+        startButton = GameObject.FindGameObjectWithTag("StartButton");
+        powerIndicator = GameObject.FindGameObjectWithTag("PowerIndicator");
+        scoreText = GameObject.FindGameObjectWithTag("ScoreText");
+
+        // Found while active, then hidden until StartLevel or the end of a run shows them.
+        restartMenu.SetActive(false);
+        restartButton.SetActive(false);
+        backButton.SetActive(false);
+        powerIndicator.SetActive(false);
+
+        // A tap anywhere on the screen counts.
+        bounds = new Rect(0, 0, Screen.width, Screen.height);
+    }
 	
 	void FixedUpdate ()
     {
@@ -156,9 +175,9 @@ public class EggControlChallenge : MonoBehaviour
         //Pops camera down
         for (int i = 0; i <= 6; i += 1)
         {
-            // Adding 0.005 and casting to int truncates back toward zero, so for whole negative
-            // values like -10 the distance stays the same.
-            CameraControl.distance = (int)(CameraControl.distance + 0.005f);
+            // Flooring after adding 0.005 keeps whole values like -10 as they are, so the camera
+            // keeps its distance in later runs.
+            CameraControl.distance = Mathf.FloorToInt(CameraControl.distance + 0.005f);
             yield return new WaitForSeconds(0.02f);
         }
 
@@ -248,5 +267,6 @@ public class EggControlChallenge : MonoBehaviour
 		
 		
 		flag = false;
+		jumpAllow = true;
     }
 }

@@ -21,6 +21,12 @@ using UnityEngine;
 	private float soundEnabled;
 	private float newSoundEnabled;	
 
+	protected new void Start ()
+	{
+		particlesPlay = GameObject.FindGameObjectWithTag("ParticlesPlay");
+		particlesChallenge = GameObject.FindGameObjectWithTag("ParticlesChallenge");
+	}
+
 	protected new void FixedUpdate ()
 	{
         //--------movement--------//

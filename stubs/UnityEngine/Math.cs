@@ -5,6 +5,11 @@ using System.Globalization;
 
 namespace UnityEngine
 {
+    public static class Mathf
+    {
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+    }
+
     public struct Vector2
     {
         public float x, y;
