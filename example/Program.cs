@@ -43,12 +43,12 @@ public static class Program
                 case "load": Application.LoadLevel(rest); break;
                 case "click": Click(rest); break;
                 case "wait":
-                    for (int i = 1; i < Frames(rest); i++) Host.Frame(Step);
+                    for (int i = 1, n = Frames(rest); i < n; i++) Host.Frame(Step);
                     break;
                 case "tap":
                     Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
                     Input.buttonDown = true;
-                    for (int i = 0; i < Frames(rest); i++) Host.Frame(Step);
+                    for (int i = 0, n = Frames(rest); i < n; i++) Host.Frame(Step);
                     Input.buttonUp = true;
                     break;
                 case "key": Input.keyDown = Enum.Parse<KeyCode>(rest); break;
@@ -140,6 +140,8 @@ public static class Program
         return Prefab(coin.gameObject);
     }
 
+    /// <summary>The egg with its art and sounds, and what both modes build around it: the follow
+    /// camera, the platform under it and the run's buttons, menu and power bar.</summary>
     static GameObject Egg<T>() where T : MonoBehaviour, new()
     {
         var egg = Solid("Egg", "Player", 0, 0);
