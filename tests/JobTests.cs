@@ -205,6 +205,11 @@ public class JobTests
         Assert.Equal(20, GM.currentScore);
         Do("wait 0.5");
         Assert.Equal(3, PlayerPrefs.GetFloat("Level"));
+
+        Do("load Level1");
+        GM.currentScore = 20;
+        Do("wait 0.5");
+        Assert.Equal(3, PlayerPrefs.GetFloat("Level"));
     }
 
     [Fact]
@@ -237,6 +242,8 @@ public class JobTests
         Do("move 9 0");
         GameObject platform = Host.Objects.Single(o => o.transform.position.x == 25 && o.tag.EndsWith("Platform"));
         Assert.Equal(platform.transform.position.y + 1.5f, Host.Objects.Last(o => o.tag == "Coin").transform.position.y, 3);
+        Do("move 18.5 0");
+        Assert.Single(Host.Objects, o => o.transform.position.x == 34 && o.tag.EndsWith("Platform"));
 
         Do("hit Coin", "wait 0.02");
         Assert.Equal("Score: 1", Of<Text>("Score").text);
@@ -251,7 +258,15 @@ public class JobTests
     {
         Do("load Challenge");
         GameObject first = Obj("Platform");
-        for (int mark = 1; mark <= 10; mark++) Do($"move {9 * mark} 0", "wait 0.1");
+        GameObject[] start = GameObject.FindGameObjectsWithTag("Platform").OrderBy(p => p.transform.position.x).ToArray();
+        Host.Objects.Reverse();
+        for (int mark = 1; mark <= 10; mark++)
+        {
+            Do($"move {9 * mark} 0", "wait 0.1");
+            // In whatever order the tag search gives them, the leftmost goes first.
+            bool[] kept = start.Select(p => Host.Objects.Contains(p)).ToArray();
+            Assert.Equal(kept.OrderBy(k => k), kept);
+        }
         Assert.InRange(Count("Platform"), 1, 4);
         Assert.InRange(Count("Speed Platform"), 0, 4);
         Assert.Equal(12, Count("Coin"));

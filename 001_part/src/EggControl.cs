@@ -361,13 +361,13 @@ public class EggControl : MonoBehaviour
 
         int level = Application.loadedLevel;
 
-        // Maps scene build index to unlocked level: 2 gives 2, 4 gives 3, 6 gives 4. Other indices
-        // leave the value unchanged.
+        // Maps scene build index to unlocked level: 2 gives 2, 4 gives 3, 6 gives 4, never lowering a
+        // level already unlocked. Other indices leave the value unchanged.
         if (level == 2)
-            PlayerPrefs.SetFloat("Level", 2f);
+            PlayerPrefs.SetFloat("Level", Mathf.Max(PlayerPrefs.GetFloat("Level"), 2f));
         else if (level == 4)
-            PlayerPrefs.SetFloat("Level", 3f);
+            PlayerPrefs.SetFloat("Level", Mathf.Max(PlayerPrefs.GetFloat("Level"), 3f));
         else if (level == 6)
-            PlayerPrefs.SetFloat("Level", 4f);
+            PlayerPrefs.SetFloat("Level", Mathf.Max(PlayerPrefs.GetFloat("Level"), 4f));
     }
 }

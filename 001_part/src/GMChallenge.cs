@@ -42,11 +42,15 @@ public class GMChallenge : MonoBehaviour
     int n;
 
 
-    public void FixedUpdate()
+    // Key presses are read once a frame, in Update, as a frame may have no physics step.
+    public void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape))
             Application.LoadLevel("MainMenu");
+    }
 
+    public void FixedUpdate()
+    {
         // The high score is read and written every physics step. It is stored whenever the current
         // score matches or beats it.
         highScoreInt = PlayerPrefs.GetInt("HighScore");
@@ -61,6 +65,10 @@ public class GMChallenge : MonoBehaviour
 
         platforms = GameObject.FindGameObjectsWithTag("Platform");
         speedPlatforms = GameObject.FindGameObjectsWithTag("Speed Platform");
+
+        // The tag search keeps no order; sorted by x, the first is the oldest, farthest behind.
+        Array.Sort(platforms, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
+        Array.Sort(speedPlatforms, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
 
         platformNumber = platforms.Length;
         speedPlatformNumber = speedPlatforms.Length;
@@ -77,42 +85,39 @@ public class GMChallenge : MonoBehaviour
         }
         else
         {
-            // Spawns only while x is within 0.2 past each 9-unit mark. n is incremented straight
-            // away, so each mark spawns once.
+            // Spawns once x passes each 9-unit mark. n is incremented straight away, so each mark
+            // spawns once, and a mark passed in a step that spawned nothing spawns in the next.
             if (player.transform.position.x >= 9 * n)
             {
-                if (player.transform.position.x <= (9 * n) + 0.2f)
+                float randomNumberHeight = UnityEngine.Random.Range(-1.6f, 1.6f);
+
+                // Range(0, 2.1) cast to int gives 0, 1 or 2. Only 1 gives a speed platform, so
+                // about one in three platforms.
+                float randomNumberPlatformType = (int)(UnityEngine.Random.Range(0, 2.1f));
+
+                switch((int)randomNumberPlatformType)
                 {
-                    float randomNumberHeight = UnityEngine.Random.Range(-1.6f, 1.6f);
-
-                    // Range(0, 2.1) cast to int gives 0, 1 or 2. Only 1 gives a speed platform, so
-                    // about one in three platforms.
-                    float randomNumberPlatformType = (int)(UnityEngine.Random.Range(0, 2.1f));
-
-                    switch((int)randomNumberPlatformType)
-                    {
-                    case 0:
-                        // The new platform sits 16 units past the mark. For example, at n = 1 it
-                        // goes at x = 25.
-                        Instantiate(platformPrefab, new Vector3((9 * n + 16), randomNumberHeight, 0), Quaternion.Euler(270, 0, 0));
-                        break;
-                    case 1:
-                        Instantiate(speedPlatformPrefab, new Vector3((9 * n + 16), randomNumberHeight, 0), Quaternion.Euler(270, 0, 0));
-                        break;
-                    case 2:
-                        Instantiate(platformPrefab, new Vector3((9 * n + 16), randomNumberHeight, 0), Quaternion.Euler(270, 0, 0));
-                        break;
-                    default:
-                        Instantiate(platformPrefab, new Vector3((9 * n + 16), randomNumberHeight, 0), Quaternion.Euler(270, 0, 0));
-                        break;
-                    }
-
-                    // Each coin floats 1.5 above its platform.
-                    Instantiate(coinPrefab, new Vector3((9 * n + 16), randomNumberHeight + 1.5f, 0), Quaternion.identity);
-
-                    n = n + 1;
-
+                case 0:
+                    // The new platform sits 16 units past the mark. For example, at n = 1 it
+                    // goes at x = 25.
+                    Instantiate(platformPrefab, new Vector3((9 * n + 16), randomNumberHeight, 0), Quaternion.Euler(270, 0, 0));
+                    break;
+                case 1:
+                    Instantiate(speedPlatformPrefab, new Vector3((9 * n + 16), randomNumberHeight, 0), Quaternion.Euler(270, 0, 0));
+                    break;
+                case 2:
+                    Instantiate(platformPrefab, new Vector3((9 * n + 16), randomNumberHeight, 0), Quaternion.Euler(270, 0, 0));
+                    break;
+                default:
+                    Instantiate(platformPrefab, new Vector3((9 * n + 16), randomNumberHeight, 0), Quaternion.Euler(270, 0, 0));
+                    break;
                 }
+
+                // Each coin floats 1.5 above its platform.
+                Instantiate(coinPrefab, new Vector3((9 * n + 16), randomNumberHeight + 1.5f, 0), Quaternion.identity);
+
+                n = n + 1;
+
             }
         }
 

@@ -8,6 +8,8 @@ namespace UnityEngine
     public static class Mathf
     {
         public static int FloorToInt(float f) => (int)Math.Floor(f);
+
+        public static float Max(float a, float b) => a > b ? a : b;
     }
 
     public struct Vector2
