@@ -257,7 +257,6 @@ public class JobTests
     public void ChallengeDropsTheOldestPlatformPastFourOfAKind()
     {
         Do("load Challenge");
-        GameObject first = Obj("Platform");
         GameObject[] start = GameObject.FindGameObjectsWithTag("Platform").OrderBy(p => p.transform.position.x).ToArray();
         Host.Objects.Reverse();
         for (int mark = 1; mark <= 10; mark++)
@@ -270,7 +269,7 @@ public class JobTests
         Assert.InRange(Count("Platform"), 1, 4);
         Assert.InRange(Count("Speed Platform"), 0, 4);
         Assert.Equal(12, Count("Coin"));
-        Assert.DoesNotContain(first, Host.Objects);
+        Assert.DoesNotContain(start[0], Host.Objects);
     }
 
     [Fact]

@@ -66,21 +66,20 @@ public class GMChallenge : MonoBehaviour
         platforms = GameObject.FindGameObjectsWithTag("Platform");
         speedPlatforms = GameObject.FindGameObjectsWithTag("Speed Platform");
 
-        // The tag search keeps no order; sorted by x, the first is the oldest, farthest behind.
-        Array.Sort(platforms, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
-        Array.Sort(speedPlatforms, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
-
         platformNumber = platforms.Length;
         speedPlatformNumber = speedPlatforms.Length;
 
         // Only one object is destroyed per step, and spawning waits until at most four of each
-        // platform type remain.
+        // platform type remain. The tag search keeps no order; sorted by x, the first is the oldest,
+        // farthest behind.
         if (platformNumber > 4)
         {
+            Array.Sort(platforms, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
             Destroy(platforms[0]);
         }
         else if (speedPlatformNumber > 4)
         {
+            Array.Sort(speedPlatforms, (a, b) => a.transform.position.x.CompareTo(b.transform.position.x));
             Destroy(speedPlatforms[0]);
         }
         else
