@@ -7,14 +7,14 @@ using UnityEngine;
 /// <summary>
 /// Keeps the camera at a fixed offset from the egg every frame, with no smoothing.
 /// </summary>
-[System.Serializable] public class CameraControlMainMenu : MonoBehaviour {
+public class CameraControlMainMenu : MonoBehaviour {
 	
 	public Transform target;
 	public float x = 4.6f;
 	public float y = 1.3f;
 	public float z = -7.5f;
 	
-	protected new void Update ()
+	protected void Update ()
 	{
 		transform.position = target.position + new Vector3(x, y, z);
 	}

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 using UnityEngine;
 
-[System.Serializable] public class EggControlMainMenu : MonoBehaviour {
+public class EggControlMainMenu : MonoBehaviour {
 	
 	public GoogleAnalyticsV3 googleAnalytics;
 	private int rotationSpeed;
@@ -21,13 +21,13 @@ using UnityEngine;
 	private float soundEnabled;
 	private float newSoundEnabled;	
 
-	protected new void Start ()
+	protected void Start ()
 	{
 		particlesPlay = GameObject.FindGameObjectWithTag("ParticlesPlay");
 		particlesChallenge = GameObject.FindGameObjectWithTag("ParticlesChallenge");
 	}
 
-	protected new void FixedUpdate ()
+	protected void FixedUpdate ()
 	{
         //--------movement--------//
         rotation = rotationSpeed;
@@ -73,7 +73,7 @@ using UnityEngine;
     	}
 	}
 	
-	public new void MoveToLevel ()
+	public void MoveToLevel ()
 	{
 		// Each MoveTo pairs a direction with a stop x on the side it rolls toward; mismatching
 		// them makes the stop test trip at once or never.
@@ -83,7 +83,7 @@ using UnityEngine;
         stopPosition = 10.7f;           
 	}	
 	
-	public new void MoveToMain ()
+	public void MoveToMain ()
 	{
 		direction = Vector3.forward;
         rigidbody.maxAngularVelocity = 7;
@@ -91,7 +91,7 @@ using UnityEngine;
         stopPosition = 1.9f;
 	}
 	
-	public new void MoveToCredits ()
+	public void MoveToCredits ()
 	{
 		direction = Vector3.forward;
         rigidbody.maxAngularVelocity = 7;
@@ -99,7 +99,7 @@ using UnityEngine;
         stopPosition = -10.47f;
 	}
 	
-	public new void MoveToMain2 ()
+	public void MoveToMain2 ()
 	{
 		direction = Vector3.back;
         rigidbody.maxAngularVelocity = 7;
@@ -107,7 +107,7 @@ using UnityEngine;
         stopPosition = -1.7f;
 	}
 	
-	public new bool IsGrounded()
+	public bool IsGrounded()
     {
         // distToGround is never set here, so the ray is 0.1 units long unless it is assigned
         // elsewhere.

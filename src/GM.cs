@@ -7,13 +7,12 @@ using UnityEngine;
 /// Level controller: counts points up to 20, shows one marker per point and the "n/20" score, and
 /// flags the level complete at 20.
 /// </summary>
-[System.Serializable] public class GM : MonoBehaviour
+public class GM : MonoBehaviour
 {
 	/// <summary>
 	/// Static so other scripts can add points; Start resets it to 0 on every level load because
 	/// statics survive scene changes.
 	/// </summary>
-	[System.NonSerialized]
 	public static int currentScore;
 	/// <summary>
 	/// Last score seen by Update, so the UI only refreshes on a change.
@@ -50,10 +49,9 @@ using UnityEngine;
 	/// <summary>
 	/// Static and reset in Start; once true, Update stops reacting to score changes.
 	/// </summary>
-	[System.NonSerialized]
 	public static bool levelCompleteFlag;
 
-	protected new void Update ()
+	protected void Update ()
 	{
 		if (Input.GetKeyDown(KeyCode.Escape))
 			Application.LoadLevel("MainMenu");
@@ -85,7 +83,7 @@ using UnityEngine;
 	/// <summary>
 	/// Each tag must exist exactly once in the scene, or SetActive on the null result throws.
 	/// </summary>
-	protected new void Start()
+	protected void Start()
 	{		
 		point01 = GameObject.FindGameObjectWithTag("Point01");
 		point02 = GameObject.FindGameObjectWithTag("Point02");
@@ -158,23 +156,23 @@ using UnityEngine;
 		}
 	}
 	
-	public new void RestartLevel()
+	public void RestartLevel()
 	{
 		Application.LoadLevel(Application.loadedLevelName);
 	}
 		
-	public new void MainMenu()
+	public void MainMenu()
 	{
 		Application.LoadLevel("MainMenu");
 	}
 	
-	public new void NextLevel()
+	public void NextLevel()
 	{
 		// Build index + 1; the last scene has no next one.
 		Application.LoadLevel(Application.loadedLevel + 1);
 	}
 	
-	public new void CheckScore()
+	public void CheckScore()
 	{		
 		switch(currentScore)
 		{
