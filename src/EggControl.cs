@@ -118,9 +118,7 @@ public class EggControl : MonoBehaviour
     void Update()
     {
         //Detects Jumping
-        bool jumpEnable = true;
-
-        if (bounds.Contains(Input.mousePosition) && jumpAllow == jumpEnable)
+        if (bounds.Contains(Input.mousePosition) && jumpAllow)
         {
             if (Input.GetMouseButtonDown(0))
             {

@@ -102,10 +102,8 @@ public class EggControlChallenge : MonoBehaviour
     void Update()
     {
 		//Detects Jumping
-        bool jumpEnable = true;
-
         // Input counts only inside bounds and while jumpAllow is true.
-        if (bounds.Contains(Input.mousePosition) && jumpAllow == jumpEnable)
+        if (bounds.Contains(Input.mousePosition) && jumpAllow)
         {
             if (Input.GetMouseButtonDown(0))
             {

@@ -36,7 +36,7 @@ public class EggControlMainMenu : MonoBehaviour {
         
         // Stops once the egg passes stopPosition along x in its rolling direction: back rolls
         // toward larger x, forward toward smaller.
-        if ((transform.position[0] >= stopPosition && direction == Vector3.back) || (transform.position[0] <= stopPosition && direction == Vector3.forward))
+        if ((transform.position.x >= stopPosition && direction == Vector3.back) || (transform.position.x <= stopPosition && direction == Vector3.forward))
         {
         	// Zero angular velocity cap halts rolling; the value 7 is set only while a move is in
         	// progress.

@@ -143,7 +143,7 @@ public class GM : MonoBehaviour
 		
 		// Only the first scene to load creates the music object; later loads find it by tag and
 		// skip this, so music keeps playing without duplicates.
-		if(GameObject.FindGameObjectWithTag("Music") == null ? true : false )
+		if(GameObject.FindGameObjectWithTag("Music") == null)
  		{
 		    // Instantiate the copy
 		    Transform copy = Transform.Instantiate(musicPrefab, transform.position, Quaternion.identity) as Transform;

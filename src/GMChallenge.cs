@@ -92,9 +92,9 @@ public class GMChallenge : MonoBehaviour
 
                 // Range(0, 2.1) cast to int gives 0, 1 or 2. Only 1 gives a speed platform, so
                 // about one in three platforms.
-                float randomNumberPlatformType = (int)(UnityEngine.Random.Range(0, 2.1f));
+                int randomNumberPlatformType = (int)UnityEngine.Random.Range(0, 2.1f);
 
-                switch((int)randomNumberPlatformType)
+                switch(randomNumberPlatformType)
                 {
                 case 0:
                     // The new platform sits 16 units past the mark. For example, at n = 1 it
