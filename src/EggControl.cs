@@ -65,11 +65,11 @@ public class EggControl : MonoBehaviour
 
     float temps;
     float jumpHeight;
-    bool flag;
+    bool charging;
 
     int powerPercentage;
 
-    bool levelCompleteFlag2;
+    bool levelCompleteStarted;
 
     public EggControl()
     {
@@ -123,9 +123,9 @@ public class EggControl : MonoBehaviour
             if (Input.GetMouseButtonDown(0))
             {
                 temps = Time.time;
-                flag = true;
+                charging = true;
             }
-            if (flag)
+            if (charging)
             {
                 float tempsFinal = Time.time - temps;
 
@@ -155,12 +155,12 @@ public class EggControl : MonoBehaviour
 
                 powerIndicator.GetComponent<RectTransform>().sizeDelta = new Vector2(130, powerPercentage);
 
-                flag = false;
+                charging = false;
             }
         }
 
-        // levelCompleteFlag2 makes the complete sequence start only once.
-        if (GM.levelCompleteFlag && !levelCompleteFlag2)
+        // levelCompleteStarted makes the complete sequence start only once.
+        if (GM.levelCompleteFlag && !levelCompleteStarted)
             StartCoroutine(LevelComplete ());
     }
 
@@ -313,14 +313,14 @@ public class EggControl : MonoBehaviour
         train.rigidbody.useGravity = false;
         disappearPlatform.SetActive(true);
 
-        flag = false;
+        charging = false;
         jumpAllow = true;
     }
 
     public IEnumerator LevelComplete()
     {
         // Set first so that Update does not start this coroutine again on later frames.
-        levelCompleteFlag2 = true;
+        levelCompleteStarted = true;
 
         powerPercentage = 0;
 

@@ -55,11 +55,11 @@ public class EggControlChallenge : MonoBehaviour
 
     float temps;
     float jumpHeight;
-    bool flag;
+    bool charging;
 
     int powerPercentage;
 
-    bool levelCompleteFlag2;
+    bool levelCompleteStarted;
 
     public EggControlChallenge()
     {
@@ -108,9 +108,9 @@ public class EggControlChallenge : MonoBehaviour
             if (Input.GetMouseButtonDown(0))
             {
                 temps = Time.time;
-                flag = true;
+                charging = true;
             }
-            if (flag)
+            if (charging)
             {
                 float tempsFinal = Time.time - temps;
 
@@ -144,7 +144,7 @@ public class EggControlChallenge : MonoBehaviour
 
                 powerIndicator.GetComponent<RectTransform>().sizeDelta = new Vector2(130, powerPercentage);
 				
-                flag = false;
+                charging = false;
             }
         }
     }
@@ -264,7 +264,7 @@ public class EggControlChallenge : MonoBehaviour
 		restartMenu.SetActive(false);
 		
 		
-		flag = false;
+		charging = false;
 		jumpAllow = true;
     }
 }
